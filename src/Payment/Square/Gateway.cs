@@ -55,8 +55,6 @@ namespace Payment.Square
 
         public void StartPayment(StartPaymentRequest request)
         {
-            var info = request.Info;
-
             ICheckoutApi checkoutApi = _Client.CheckoutApi;
 
             try

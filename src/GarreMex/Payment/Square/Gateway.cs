@@ -43,8 +43,6 @@ namespace GarreMex.Payment.Square
 
         public TransactionResult StartPayment(StartPaymentRequest request)
         {
-            TransactionInfo transaction_info = request.Info;
-
             ICheckoutApi checkoutApi = _Client.CheckoutApi;
 
             try
