@@ -38,7 +38,6 @@ namespace GarreMex.Payment
             {
                 var result = gateway.StartPayment(new StartPaymentRequest
                 {
-                    Info = new TransactionInfo(),
                     Forward = url => response.Redirect(url)
                 });
                 if (result is TransactionFailed failed)

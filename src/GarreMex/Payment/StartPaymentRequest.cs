@@ -4,8 +4,6 @@ namespace GarreMex.Payment
 {
     public class StartPaymentRequest
     {
-        public TransactionInfo Info { get; set; }
-
         /// <summary>Sends the customer to the given URL.</summary>
         public Action<string> Forward { get; set; }
     }
